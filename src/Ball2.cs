@@ -112,6 +112,7 @@ public class Ball2 : MonoBehaviour
         else
         {
             rb2D.velocity = rb2D.velocity.normalized * Speed + Vector2.down * .04f;
+            GameControl2.Instance.CheckAddScatter(this);
         }
     }
 

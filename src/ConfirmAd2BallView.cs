@@ -5,6 +5,19 @@ public class ConfirmAd2BallView : View<ConfirmAd2BallView>
     public Ball.BallType ballType;
     public void Yes()
     {
+        CallBackInfo callBackInfo = new CallBackInfo();
+        callBackInfo.Add(CallBackManager.ADResult.发放奖励.ToString(), () =>
+        {
+            GameControl.AdBallType = ballType;
+            MyCanvas.Main.RemoveCurrentView();
+            GameControl.Instance.ApplyAdBallEffect();
+        });
+        callBackInfo.Add(CallBackManager.ADResult.没有广告.ToString(), () =>
+        {
+            LORVOTEC.ShowMessage("No ADS!");
+        });
+
+        LORVOTEC.ShowIncentivized(callBackInfo, "game_ball");
     }
 
     public void No()

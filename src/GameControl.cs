@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Hiker.UI;
-using Hiker;
 
 public class GameControl : MonoBehaviour
 {
@@ -149,7 +147,9 @@ public class GameControl : MonoBehaviour
     }
 
     public void GameOver()
-    { }
+    {
+        DoOver();
+    }
 
     public void GamePause()
     {

@@ -1,7 +1,6 @@
 using UnityEngine.EventSystems;
 using UnityEngine;
 using System.Collections;
-using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FloatBoard : MonoBehaviour
+{
+    public static float boardStartY = -3f;//副板悬浮的世界坐标y值
+}
