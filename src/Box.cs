@@ -161,7 +161,8 @@ public class Box : MonoBehaviour
         if (ball != null)
         {
             Color color = Color.clear;
-            DoDemage(ball.DamageValue, ball.transform.position, ball.rb2D.velocity);
+            int damage = ball.DamageValue;//a bomb's value follows the hp it lowers
+            DoDemage(damage, ball.transform.position, ball.rb2D.velocity);
             switch (ball.ballType)
             {
                 case Ball.BallType.Normal:
@@ -186,7 +187,7 @@ public class Box : MonoBehaviour
             }
             if (color != Color.clear)
             {
-                HPTag.Create(color, "-" + ball.DamageValue).SetLocalPosition(transform, Vector3.up * 70);
+                HPTag.Create(color, "-" + damage).SetLocalPosition(transform, Vector3.up * 70);
                 SoundManager.Play(SoundManager.SoundType.ball);
 
                 StartCoroutine(DoSplash());

@@ -148,6 +148,7 @@ public class GameControl : MonoBehaviour
 
     public void GameOver()
     {
+        Score = passBoxCount;
         DoOver();
     }
 
