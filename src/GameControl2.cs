@@ -106,6 +106,7 @@ public class GameControl2 : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
             AddBall(shotPosition);
             AddLineBox();
             ADRewardCount = 3;
+            Combo = 0;//a new game's own best combo
         }
         if (passRow > 1)
             NewPlayControl.Close();

@@ -24,6 +24,8 @@ namespace UnityEngine
         // One frame of dt seconds of unscaled time: FixedUpdate steps, Start, Update, coroutines, tweens, destroys.
         public static void Frame(float dt = 1f / 60)
         {
+            // destroys asked for between frames (a host's message) belong to the frame before
+            DestroyDue();
             Time.Advance(dt);
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
             {
@@ -43,6 +45,11 @@ namespace UnityEngine
             Coroutines.RemoveAll(co => co.done);
             Updated?.Invoke();
             Input.EndFrame();
+            DestroyDue();
+        }
+
+        static void DestroyDue()
+        {
             foreach (var pending in pendingDestroys.ToArray())
             {
                 if (pending.Value <= Time.time)
