@@ -1,7 +1,6 @@
 // Stands in for the editor's scene and the player's input: builds the root canvas, and carries out the commands a
 // player types (button presses, touches, waits). The tests run the game through it too.
 using System;
-using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -132,7 +131,11 @@ public static class Scene
 
     static void Each<T>(Action<T> handle)
     {
-        foreach (var handler in CurrentView.GetComponentsInChildren<T>().ToArray())
-            handle(handler);
+        // as Unity's event system, only enabled components get the event
+        foreach (var handler in CurrentView.GetComponentsInChildren<T>())
+        {
+            if (((Behaviour)(object)handler).enabled)
+                handle(handler);
+        }
     }
 }
