@@ -12,17 +12,10 @@ public class GameView : View<GameView>
 
     public void AddSkillTag(Ball.BallType bt)
     {
-        switch (bt)
+        // the six effects SkillTag knows: every effect but Divide
+        if (!GameControl.Instance.isEffect(bt) || bt == Ball.BallType.Divide)
         {
-            case Ball.BallType.Missile:
-            case Ball.BallType.BottomWall:
-            case Ball.BallType.FloatBoard:
-            case Ball.BallType.SlowZone:
-            case Ball.BallType.Enlarge:
-            case Ball.BallType.Power:
-                break;
-            default:
-                return;
+            return;
         }
 
         foreach (SkillTag st in SkillTag.SkillTags)

@@ -23,10 +23,8 @@ namespace DG.Tweening
         internal TweenCallback onComplete;
         internal TweenCallback onUpdate;
 
-        public void Kill(bool complete = false)
+        public void Kill()
         {
-            if (complete && !killed && onComplete != null)
-                onComplete();
             killed = true;
         }
 

@@ -178,7 +178,6 @@ namespace UnityEngine
     {
         None = 0,
         Escape = 27,
-        Space = 32,
     }
 
     public static class Input
@@ -233,7 +232,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Application

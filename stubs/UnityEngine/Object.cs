@@ -201,16 +201,11 @@ namespace UnityEngine
             return c;
         }
 
-        public Component AddComponent(Type type)
-        {
-            var c = AddComponentRaw(type);
-            AwakeTree(this);
-            return c;
-        }
-
         public T AddComponent<T>() where T : Component
         {
-            return (T)AddComponent(typeof(T));
+            var c = AddComponentRaw(typeof(T));
+            AwakeTree(this);
+            return (T)c;
         }
 
         public T GetComponent<T>()
@@ -337,15 +332,6 @@ namespace UnityEngine
                 Host.Coroutines.Add(co);
             return co;
         }
-
-        public void StopAllCoroutines()
-        {
-            foreach (var co in Host.Coroutines)
-            {
-                if (co.owner == this)
-                    co.done = true;
-            }
-        }
     }
 
     public sealed class Coroutine
@@ -355,7 +341,6 @@ namespace UnityEngine
         internal bool done;
         float resumeTime;
         int resumeFrame;
-        Coroutine waitFor;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -365,7 +350,7 @@ namespace UnityEngine
 
         internal bool Ready
         {
-            get { return Time.time >= resumeTime && Time.frameCount >= resumeFrame && (waitFor == null || waitFor.done); }
+            get { return Time.time >= resumeTime && Time.frameCount >= resumeFrame; }
         }
 
         internal void Step()
@@ -375,7 +360,6 @@ namespace UnityEngine
                 done = true;
                 return;
             }
-            waitFor = routine.Current as Coroutine;
             // WaitForSeconds waits scaled game time; anything else waits one frame.
             var wait = routine.Current as WaitForSeconds;
             resumeTime = wait != null ? Time.time + wait.seconds : 0;
