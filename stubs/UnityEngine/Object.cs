@@ -72,15 +72,15 @@ namespace UnityEngine
 
         // A separate copy of a prefab: public fields copied, references inside the prefab pointed at the copy,
         // then Awake of the copy's components.
-        public static T Instantiate<T>(T original) where T : Object
+        public static GameObject Instantiate(GameObject original)
         {
             var map = new Dictionary<Object, Object>();
-            var copy = CopyTree((original as GameObject) ?? (original as Component).gameObject, null, map);
+            var copy = CopyTree(original, null, map);
             copy.name += "(Clone)";
             foreach (var pair in map)
                 CopyFields(pair.Key, pair.Value, map);
             GameObject.AwakeTree(copy);
-            return original is GameObject ? (T)(Object)copy : (T)map[original];
+            return copy;
         }
 
         static GameObject CopyTree(GameObject original, Transform parent, Dictionary<Object, Object> map)
