@@ -101,6 +101,8 @@ public class GameSettlementView : View<GameSettlementView>
         callBackInfo.Add(CallBackManager.ADResult.没有广告.ToString(), () =>
         {
             LORVOTEC.ShowMessage("No ADS!");
+            GameControl.Instance.revived = true;
+            Refresh();
         });
 
         LORVOTEC.ShowIncentivized(callBackInfo, "game_continue");

@@ -44,10 +44,10 @@ public static class Prefabs
     }
 
     // A collider object whose physics messages reach handler.method through ColliderMessage.
-    static GameObject Wire(GameObject parent, string name, Object handler, string method, float y = 0)
+    static GameObject Wire(GameObject parent, string name, Object handler, string method, bool trigger, float y = 0)
     {
         var go = Child(parent, name, 0, y);
-        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<BoxCollider2D>().isTrigger = trigger;
         go.AddComponent<ColliderMessage>().onMessage.AddPersistentListener(handler, method);
         return go;
     }
@@ -95,14 +95,14 @@ public static class Prefabs
             control.board = Child(control.gameObject, "Board", 0, -400).AddComponent<Board>();
             control.board.gameObject.AddComponent<Rigidbody2D>().gravityScale = 0;
             control.board.gameObject.AddComponent<Image>();
-            Wire(control.board.gameObject, "Top", control.board, "OnTopCollisionEnter");
-            Wire(control.board.gameObject, "Bottom", control.board, "OnBottomCollisionEnter");
+            Wire(control.board.gameObject, "Top", control.board, "OnTopCollisionEnter", false);
+            Wire(control.board.gameObject, "Bottom", control.board, "OnBottomCollisionEnter", false);
             control.bottomWall = Hidden(Child(control.gameObject, "BottomWall", 0, -560));
             control.bottomWall.AddComponent<BoxCollider2D>();
-            control.slowZone = Hidden(Wire(control.gameObject, "SlowZone", control, "OnSlowZoneTrigger", -200));
+            control.slowZone = Hidden(Wire(control.gameObject, "SlowZone", control, "OnSlowZoneTrigger", true, -200));
             control.passCountText = Label(control.gameObject, "passCount", "0");
-            Wire(control.gameObject, "Out", control, "OnOutTrigger");
-            Wire(control.gameObject, "BottomTrigger", control, "OnBottomTrigger", -640);
+            Wire(control.gameObject, "Out", control, "OnOutTrigger", true);
+            Wire(control.gameObject, "BottomTrigger", control, "OnBottomTrigger", true, -640);
         });
         foreach (Ball.BallType type in System.Enum.GetValues(typeof(Ball.BallType)))
         {
@@ -185,7 +185,7 @@ public static class Prefabs
             control.flashImage = Picture(control.gameObject, "Flash");
             control.flashImage.color = Color.clear;
             control.flashImage.gameObject.SetActive(false);
-            Wire(control.gameObject, "Bottom", control, "OnBallBottomTrigger", -400);
+            Wire(control.gameObject, "Bottom", control, "OnBallBottomTrigger", false, -400);
             var tutorial = Child(go, "NewPlay").AddComponent<NewPlayControl>();
             tutorial.Course1 = Child(tutorial.gameObject, "Course1");
             tutorial.Course2 = Child(tutorial.gameObject, "Course2");
@@ -216,7 +216,7 @@ public static class Prefabs
         Resources.Register("Prop", go =>
         {
             go.AddComponent<Prop>().image = go.AddComponent<Image>();
-            go.AddComponent<CircleCollider2D>();
+            go.AddComponent<CircleCollider2D>().isTrigger = true;
         });
         Resources.Register("AddBallTag", go => go.AddComponent<AddBallTag>().numText = go.AddComponent<Text>());
         Resources.Register("EvaluateTag", go => go.AddComponent<EvaluateTag>().numText = go.AddComponent<Text>());

@@ -1,6 +1,8 @@
 // Stands in for the editor's scene and the player's input: builds the root canvas, and carries out the commands a
-// player types (button presses, touches, waits). The tests run the game through it too.
+// player types (button presses, touches, contacts, waits). The tests run the game through it too.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -57,7 +59,7 @@ public static class Scene
         return sb.ToString();
     }
 
-    // One command line: NAME or OBJECT/NAME, touch X Y, release, key KEY, wait S.
+    // One command line: NAME or OBJECT/NAME, touch X Y, release, hit A B, leave A B, key KEY, wait S.
     public static void Command(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -71,6 +73,16 @@ public static class Scene
                 break;
             case "release":
                 Release();
+                break;
+            case "hit":
+            case "leave":
+                var others = Colliders(words[2]);
+                foreach (var collider in Colliders(words[1]))
+                {
+                    foreach (var other in others)
+                        Contact(collider.gameObject, other.gameObject, words[0] == "hit");
+                }
+                Host.Run(0.4f);
                 break;
             case "key":
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
@@ -117,7 +129,7 @@ public static class Scene
             Each<IPointerDownHandler>(h => h.OnPointerDown(data));
             Each<IBeginDragHandler>(h => h.OnBeginDrag(data));
         }
-        Host.Frame();
+        PlayFixedStep();
     }
 
     public static void Release()
@@ -126,7 +138,46 @@ public static class Scene
         Each<IPointerUpHandler>(h => h.OnPointerUp(data));
         Each<IEndDragHandler>(h => h.OnEndDrag(data));
         Input.Release();
+        PlayFixedStep();
+    }
+
+    // Frames until a fixed step has seen the input; a paused game (timeScale 0) has none.
+    static void PlayFixedStep()
+    {
+        float seen = Time.fixedTime;
         Host.Frame();
+        while (Time.fixedTime == seen && Time.timeScale > 0)
+            Host.Frame();
+    }
+
+    // The enabled colliders of the current view's active objects named so; a name ending in * takes every name that
+    // begins with the rest.
+    static List<Collider2D> Colliders(string name)
+    {
+        var found = CurrentView.GetComponentsInChildren<Collider2D>().Where(c => c.enabled && (name.EndsWith("*")
+            ? c.name.StartsWith(name.TrimEnd('*')) : c.name == name)).ToList();
+        if (found.Count == 0)
+            throw new ArgumentException("no object " + name + " in " + CurrentView.name);
+        return name.EndsWith("*") ? found : found.GetRange(0, 1);
+    }
+
+    // A contact as the engine reports it, to both sides: a trigger's enter or exit where either collider is a trigger,
+    // else a collision's enter.
+    public static void Contact(GameObject a, GameObject b, bool enter = true)
+    {
+        var colliderA = a.GetComponent<Collider2D>();
+        var colliderB = b.GetComponent<Collider2D>();
+        if (colliderA.isTrigger || colliderB.isTrigger)
+        {
+            string message = enter ? "OnTriggerEnter2D" : "OnTriggerExit2D";
+            a.SendMessage(message, colliderB);
+            b.SendMessage(message, colliderA);
+        }
+        else if (enter)
+        {
+            a.SendMessage("OnCollisionEnter2D", new Collision2D(b));
+            b.SendMessage("OnCollisionEnter2D", new Collision2D(a));
+        }
     }
 
     static void Each<T>(Action<T> handle)

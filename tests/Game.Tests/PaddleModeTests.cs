@@ -11,11 +11,10 @@ public class PaddleModeTests : GameTest
         get { return GameControl.Instance; }
     }
 
-    // A contact as the engine reports it: to the object hit and to the other one.
+    // A contact as the player reports it: to the object hit and to the other one.
     static void Hit(Component hit, Component other)
     {
-        hit.SendMessage("OnCollisionEnter2D", new Collision2D(other.gameObject));
-        other.SendMessage("OnCollisionEnter2D", new Collision2D(hit.gameObject));
+        Scene.Contact(hit.gameObject, other.gameObject);
     }
 
     static Component Part(string name)
@@ -56,7 +55,7 @@ public class PaddleModeTests : GameTest
     {
         int i = 0;
         foreach (var ball in Game.balls.ToArray())
-            Part(i++ % 2 == 0 ? "Out" : "BottomTrigger").SendMessage("OnTriggerEnter2D", ball.GetComponent<Collider2D>());
+            Hit(Part(i++ % 2 == 0 ? "Out" : "BottomTrigger"), ball);
         Host.Run(0.1f);
     }
 
@@ -148,7 +147,7 @@ public class PaddleModeTests : GameTest
         Land(Add(T.SlowZone));
         var slow = Add(T.Normal);
         slow.rb2D.velocity = new Vector2(0, 6);
-        Part("SlowZone").SendMessage("OnTriggerEnter2D", slow.GetComponent<Collider2D>());
+        Hit(Part("SlowZone"), slow);
         Assert.Equal(2, slow.rb2D.velocity.y, 3);
         Host.Run(6.7f);
         Assert.False(Game.slowZone.activeSelf);
@@ -187,6 +186,14 @@ public class PaddleModeTests : GameTest
         view = Current<GameSettlementView>();
         Assert.Equal("0", view.scoreText.text);
         Assert.Equal("1", view.maxScoreText.text);
+        Assert.True(view.buttonsGO.activeSelf);
+        // with no ad, Revive goes on to the buttons
+        Scene.Command("Replay");
+        LoseAll();
+        TJSDK.RewardReady = false;
+        Scene.Command("Revive");
+        view = Current<GameSettlementView>();
+        Assert.Equal("No ADS!", TJSDK.LastMessage);
         Assert.True(view.buttonsGO.activeSelf);
         Scene.Command("MainMenu");
         Assert.NotNull(Current<MainMenuView>());

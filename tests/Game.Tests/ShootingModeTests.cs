@@ -25,7 +25,7 @@ public class ShootingModeTests : GameTest
         Host.Run(0.1f * Gc.balls.Count + 0.1f);
     }
 
-    // a ball coming down on the Bottom collider: the engine tells both sides
+    // a ball coming down on the Bottom collider: the player tells both sides
     static void Land(Component ball)
     {
         var bottom = Gc.GetComponentInChildren<ColliderMessage>().gameObject;
@@ -33,8 +33,7 @@ public class ShootingModeTests : GameTest
         rb.velocity = new Vector2(rb.velocity.x, -Mathf.Abs(rb.velocity.y));
         ball.transform.localPosition = new Vector3(ball.transform.localPosition.x, -385, 0);
         Host.Run(0.05f);
-        ball.SendMessage("OnCollisionEnter2D", new Collision2D(bottom));
-        bottom.SendMessage("OnCollisionEnter2D", new Collision2D(ball.gameObject));
+        Scene.Contact(ball.gameObject, bottom);
     }
 
     static void PlayRound()
@@ -53,14 +52,13 @@ public class ShootingModeTests : GameTest
 
     static void Hit(Box2 box, Ball2 ball)
     {
-        box.SendMessage("OnCollisionEnter2D", new Collision2D(ball.gameObject));
-        ball.SendMessage("OnCollisionEnter2D", new Collision2D(box.gameObject));
+        Scene.Contact(box.gameObject, ball.gameObject);
         Host.Frame();
     }
 
     static Prop Enter(Prop prop, Ball2 ball)
     {
-        prop.SendMessage("OnTriggerEnter2D", ball.GetComponent<Collider2D>());
+        Scene.Contact(prop.gameObject, ball.gameObject);
         Host.Frame();
         return prop;
     }
