@@ -280,7 +280,7 @@ public class GameData
         int passRow = 0;
         if (File.Exists(GameProgressPath))
         {
-            StreamReader sr = File.OpenText(GameProgressPath);
+            using StreamReader sr = File.OpenText(GameProgressPath);
             int.TryParse(sr.ReadLine(),out passRow);
             // ReadLine returns null if the main file ends early, and the Split here then throws.
             var startPosition = sr.ReadLine().Split('|');
@@ -300,7 +300,7 @@ public class GameData
         }
         if (File.Exists(GameProgressPath_Box))
         {
-            StreamReader sr = File.OpenText(GameProgressPath_Box);
+            using StreamReader sr = File.OpenText(GameProgressPath_Box);
             // Trim removes the trailing newline, so an empty file gives a single empty entry,
             // which the check below skips.
             var info = sr.ReadToEnd().Trim().Split('\n');
@@ -320,7 +320,7 @@ public class GameData
         }
         if (File.Exists(GameProgressPath_Prop))
         {
-            StreamReader sr = File.OpenText(GameProgressPath_Prop);
+            using StreamReader sr = File.OpenText(GameProgressPath_Prop);
             var info = sr.ReadToEnd().Trim().Split('\n');
             foreach (var item in info)
             {

@@ -21,6 +21,10 @@ public class GameSettlementView : View<GameSettlementView>
         {
             t1.Kill();
         }
+        if (shareSequence != null)
+        {
+            shareSequence.Kill();
+        }
     }
 
     void Start()

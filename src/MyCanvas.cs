@@ -100,8 +100,9 @@ public class MyCanvas : MonoBehaviour
         {
             if (Views.Peek() != null)
             {
-                DestroyImmediate(Views.Pop().gameObject);
+                DestroyImmediate(Views.Peek().gameObject);
             }
+            Views.Pop();
             Histroy.Pop();
         }
         debug();

@@ -54,22 +54,22 @@ public class MyScrollView : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
         if (rowCount > 1)
         {
             var unitHeight = (area.height - padding.bottom - padding.top) / (rowCount - 1);
-            int y = Mathf.CeilToInt((targetPos.y - area.yMin - padding.bottom - padding.top) / unitHeight);
-            y = Mathf.Clamp(y, 0, rowCount);
+            int y = Mathf.CeilToInt((targetPos.y - area.yMin - padding.bottom) / unitHeight);
+            y = Mathf.Clamp(y, 0, rowCount - 1);
             currentVerticalId = y;
         }
 
         if (columnCount > 1)
         {
             var unitWidth = (area.width - padding.left - padding.right) / (columnCount - 1);
-            int x = Mathf.CeilToInt((targetPos.x - area.xMin - padding.left - padding.right) / unitWidth);
-            x = Mathf.Clamp(x, 0, columnCount);
+            int x = Mathf.CeilToInt((targetPos.x - area.xMin - padding.left) / unitWidth);
+            x = Mathf.Clamp(x, 0, columnCount - 1);
             currentHorizontalId = x;
         }
     }
     /// <summary>
-    /// The allowed rectangle is centred on this object's position and spans, on each axis, the
-    /// difference between the content's size and this object's size.
+    /// The allowed rectangle, in the content's local space, is centred on this object and spans, on
+    /// each axis, the difference between the content's size and this object's size.
     /// </summary>
     Rect contentArea
     {
@@ -77,8 +77,8 @@ public class MyScrollView : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
         {
             RectTransform selfRT = transform as RectTransform;
             Vector2 p1, p2;
-            p1 = new Vector2(selfRT.position.x + selfRT.sizeDelta.x / 2 - content.sizeDelta.x / 2, selfRT.position.y + selfRT.sizeDelta.y / 2 - content.sizeDelta.y / 2);
-            p2 = new Vector2(selfRT.position.x - selfRT.sizeDelta.x / 2 + content.sizeDelta.x / 2, selfRT.position.y - selfRT.sizeDelta.y / 2 + content.sizeDelta.y / 2);
+            p1 = new Vector2(selfRT.sizeDelta.x / 2 - content.sizeDelta.x / 2, selfRT.sizeDelta.y / 2 - content.sizeDelta.y / 2);
+            p2 = new Vector2(-selfRT.sizeDelta.x / 2 + content.sizeDelta.x / 2, -selfRT.sizeDelta.y / 2 + content.sizeDelta.y / 2);
             return new Rect(p1, p2 - p1);
         }
     }
@@ -127,31 +127,31 @@ public class MyScrollView : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
             // Slots are spread evenly over the area height minus padding, and the target is
             // rounded up to a slot. For example, height 400, no padding and rowCount 5 give 100
             // per slot, so a target 130 above yMin rounds up to slot 2 and snaps to yMin plus 200.
-            // The index is clamped to 0..rowCount.
+            // The index is clamped to 0..rowCount - 1.
             var unitHeight = (area.height - padding.bottom - padding.top) / (rowCount - 1);//有几行，就均分几份
-            int y = Mathf.CeilToInt((targetPos.y - area.yMin - padding.bottom - padding.top) / unitHeight);
-            y = Mathf.Clamp(y, 0, rowCount);
-            targetPos.y = -transform.position.y + area.yMin + padding.bottom + y * unitHeight;
+            int y = Mathf.CeilToInt((targetPos.y - area.yMin - padding.bottom) / unitHeight);
+            y = Mathf.Clamp(y, 0, rowCount - 1);
+            targetPos.y = area.yMin + padding.bottom + y * unitHeight;
             currentVerticalId = y;
         }
         else if (rowCount > 0)
         {
             // A single row leaves no slot to choose, so the content is centred and shifted by half
             // the padding difference.
-            targetPos.y = -transform.position.y + area.center.y + (padding.bottom - padding.top) / 2f;
+            targetPos.y = area.center.y + (padding.bottom - padding.top) / 2f;
         }
 
         if (columnCount > 1)
         {
             var unitWidth = (area.width - padding.left - padding.right) / (columnCount - 1);
-            int x = Mathf.CeilToInt((targetPos.x - area.xMin - padding.left - padding.right) / unitWidth);
-            x = Mathf.Clamp(x, 0, columnCount);
-            targetPos.x = -transform.position.x + area.xMin + padding.left + x * unitWidth;
+            int x = Mathf.CeilToInt((targetPos.x - area.xMin - padding.left) / unitWidth);
+            x = Mathf.Clamp(x, 0, columnCount - 1);
+            targetPos.x = area.xMin + padding.left + x * unitWidth;
             currentHorizontalId = x;
         }
         else if (columnCount > 0)
         {
-            targetPos.x = -transform.position.x + area.center.x + (padding.left - padding.right) / 2f;
+            targetPos.x = area.center.x + (padding.left - padding.right) / 2f;
         }
 
 
@@ -185,8 +185,8 @@ public class MyScrollView : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
             if (rowCount > 1)
             {
                 var unitHeight = (area.height - padding.bottom - padding.top) / (rowCount - 1);//有几行，就均分几份
-                id = Mathf.Clamp(id, 0, rowCount);
-                targetPos.y = -transform.position.y + area.yMin + padding.bottom + id * unitHeight;
+                id = Mathf.Clamp(id, 0, rowCount - 1);
+                targetPos.y = area.yMin + padding.bottom + id * unitHeight;
                 currentVerticalId = id;
             }
         }
@@ -195,8 +195,8 @@ public class MyScrollView : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
             if (columnCount > 1)
             {
                 var unitWidth = (area.width - padding.left - padding.right) / (columnCount - 1);
-                id = Mathf.Clamp(id, 0, columnCount);
-                targetPos.x = -transform.position.x + area.xMin + padding.left + id * unitWidth;
+                id = Mathf.Clamp(id, 0, columnCount - 1);
+                targetPos.x = area.xMin + padding.left + id * unitWidth;
                 currentHorizontalId = id;
             }
         }
@@ -214,8 +214,8 @@ public class MyScrollView : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
             if (rowCount > 1)
             {
                 var unitHeight = (area.height - padding.bottom - padding.top) / (rowCount - 1);//有几行，就均分几份
-                id = Mathf.Clamp(id, 0, rowCount);
-                currentPos.y = targetPos.y = -transform.position.y + area.yMin + padding.bottom + id * unitHeight;
+                id = Mathf.Clamp(id, 0, rowCount - 1);
+                currentPos.y = targetPos.y = area.yMin + padding.bottom + id * unitHeight;
                 currentVerticalId = id;
             }
         }
@@ -224,8 +224,8 @@ public class MyScrollView : MonoBehaviour, IDragHandler, IBeginDragHandler, IEnd
             if (columnCount > 1)
             {
                 var unitWidth = (area.width - padding.left - padding.right) / (columnCount - 1);
-                id = Mathf.Clamp(id, 0, columnCount);
-                currentPos.x = targetPos.x = -transform.position.x + area.xMin + padding.left + id * unitWidth;
+                id = Mathf.Clamp(id, 0, columnCount - 1);
+                currentPos.x = targetPos.x = area.xMin + padding.left + id * unitWidth;
                 currentHorizontalId = id;
             }
         }

@@ -21,7 +21,6 @@ public class NewPlayControl : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        NewPlayer = true;
         Instance = this;
         gameObject.SetActive(false);
     }

@@ -105,7 +105,7 @@ public class SoundManager : MonoBehaviour
     {
         if (BGMAS != null)
         {
-            if (MusicState && SoundState && SoundValue > 0)
+            if (MusicState && SoundValue > 0)
             {
                 BGMAS.volume = (SoundValue / 10f) * 0.8f;
             }

@@ -63,7 +63,7 @@ public static class Prefabs
         Resources.Register("ShopView", go =>
         {
             go.AddComponent<ShopView>().coinText = Label(go, "coin");
-            var scroll = Child(go, "scroll").AddComponent<MyScrollView>();
+            var scroll = Child(go, "scroll", 0, -100).AddComponent<MyScrollView>();
             ((RectTransform)scroll.transform).sizeDelta = new Vector2(720, 1000);
             scroll.horizontal = false;
             scroll.padding = new RectOffset();

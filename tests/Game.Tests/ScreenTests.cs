@@ -32,6 +32,7 @@ public class ScreenTests : GameTest
     {
         Assert.NotNull(Current<T>());
         Assert.Single(MyCanvas.Main.Histroy);
+        Assert.Single(MyCanvas.Main.Views);
         Assert.Equal(1f, Time.timeScale);
     }
 
@@ -131,7 +132,7 @@ public class ScreenTests : GameTest
     {
         Scene.Press("OnClick");
         Assert.False(SoundManager.SoundState);
-        Assert.Equal(0f, Bgm().volume);
+        Assert.Equal(0.8f, Bgm().volume, 3);
 
         Scene.Press("StartGame");
         Scene.Press("Pause");

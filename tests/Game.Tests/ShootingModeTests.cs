@@ -269,6 +269,7 @@ public class ShootingModeTests : GameTest
         Scene.Command("StartGame2");
         Assert.Equal(saved, Snapshot());
         Assert.False(NewPlayControl.Instance);
+        Assert.False(NewPlayControl.NewPlayer);
         Scene.Command("Pause");
         Scene.Command("Restart");
         Assert.NotNull(Current<GameView2>());
