@@ -14,10 +14,10 @@ public class ConfirmAd2BallView : View<ConfirmAd2BallView>
         });
         callBackInfo.Add(CallBackManager.ADResult.没有广告.ToString(), () =>
         {
-            LORVOTEC.ShowMessage("No ADS!");
+            TJSDK.ShowMessage("No ADS!");
         });
 
-        LORVOTEC.ShowIncentivized(callBackInfo, "game_ball");
+        TJSDK.ShowIncentivized(callBackInfo, "game_ball");
     }
 
     public void No()

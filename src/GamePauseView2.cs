@@ -14,7 +14,7 @@ public class GamePauseView2 : View<GamePauseView2>
         Time.timeScale = 0;
         if (ADData.Get("game_pause").ToPlay())
         {
-            LORVOTEC.ShowInterstitial(null, "game_pause");
+            TJSDK.ShowInterstitial(null, "game_pause");
         }
     }
     void Update()
@@ -46,11 +46,11 @@ public class GamePauseView2 : View<GamePauseView2>
         if (GameControl2.Instance != null)
         {
             GameData.ClearGameProgress();
-            LORMEMEX.Event("PTMS_ZTJM_CXKS");
+            TJGA.Event("PTMS_ZTJM_CXKS");
         }
         else
         {
-            LORMEMEX.Event("FKMS_ZTJM_CXKS");
+            TJGA.Event("FKMS_ZTJM_CXKS");
         }
     }
     public void MainMenu()

@@ -12,10 +12,10 @@ public class GameReliveView : View<GameReliveView>
         });
         callBackInfo.Add(CallBackManager.ADResult.没有广告.ToString(), () =>
         {
-            LORVOTEC.ShowMessage("No ADS!");
+            TJSDK.ShowMessage("No ADS!");
         });
 
-        LORVOTEC.ShowIncentivized(callBackInfo, "game_continue");
+        TJSDK.ShowIncentivized(callBackInfo, "game_continue");
     }
 
     public void No()

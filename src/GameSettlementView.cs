@@ -81,7 +81,7 @@ public class GameSettlementView : View<GameSettlementView>
             buttonsGO.SetActive(true);
             if (ADData.Get("game_over").ToPlay())
             {
-                LORVOTEC.ShowInterstitial(null, "game_over");
+                TJSDK.ShowInterstitial(null, "game_over");
             }
         }
         else
@@ -100,17 +100,17 @@ public class GameSettlementView : View<GameSettlementView>
         {
             MyCanvas.Main.RemoveCurrentView();
             GameControl.Instance.DoRevive();
-            LORMEMEX.Event("FKMS_FHCG");
+            TJGA.Event("FKMS_FHCG");
         });
         callBackInfo.Add(CallBackManager.ADResult.没有广告.ToString(), () =>
         {
-            LORVOTEC.ShowMessage("No ADS!");
+            TJSDK.ShowMessage("No ADS!");
             GameControl.Instance.revived = true;
             Refresh();
         });
 
-        LORVOTEC.ShowIncentivized(callBackInfo, "game_continue");
-        LORMEMEX.Event("FKMS_FHDJ");
+        TJSDK.ShowIncentivized(callBackInfo, "game_continue");
+        TJGA.Event("FKMS_FHDJ");
     }
 
     public void MainMenu()
@@ -128,7 +128,7 @@ public class GameSettlementView : View<GameSettlementView>
             MyCanvas.Main.RemoveCurrentView();
             MyCanvas.Main.RefreshCurrentView();
         });
-        LORMEMEX.Event("FKMS_JSJM_CXKS");
+        TJGA.Event("FKMS_JSJM_CXKS");
     }
 
     public void Share()
@@ -167,11 +167,11 @@ public class GameSettlementView : View<GameSettlementView>
             if (GameData.CheakShareRewardState())
             {
                 GameData.Coin += 5;
-                LORVOTEC.ShowMessage("Share\u00A0Success, +5 coins");
+                TJSDK.ShowMessage("Share\u00A0Success, +5 coins");
             }
             else
             {
-                LORVOTEC.ShowMessage("Share\u00A0Success");
+                TJSDK.ShowMessage("Share\u00A0Success");
             }
             if (shareSequence != null)
             {
@@ -179,6 +179,6 @@ public class GameSettlementView : View<GameSettlementView>
             }
             shareGO.transform.localScale = Vector3.one;
         });
-        LORVOTEC.Share(backInfo);
+        TJSDK.Share(backInfo);
     }
 }

@@ -51,9 +51,9 @@ public class GameSettlementView2 : View<GameSettlementView2>
         });
         callBackInfo.Add(CallBackManager.ADResult.没有广告.ToString(), () =>
         {
-            LORVOTEC.ShowMessage("No ADS!");
+            TJSDK.ShowMessage("No ADS!");
         });
-        LORVOTEC.ShowIncentivized(callBackInfo, "game_continue");
+        TJSDK.ShowIncentivized(callBackInfo, "game_continue");
     }
 
     public void No()

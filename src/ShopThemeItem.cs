@@ -164,7 +164,7 @@ public class ShopThemeItem : MonoBehaviour
             Select();
             View<ShopView>.Current.Refresh();
             SoundManager.Play(SoundManager.SoundType.color_coins, 1f);
-            LORMEMEX.Event("GMPF");
+            TJGA.Event("GMPF");
         }
     }
 

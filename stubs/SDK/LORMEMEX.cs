@@ -1,2 +1,0 @@
-// Plain stand-in for the ad, share and analytics SDK: TJGA under its second name.
-public class LORMEMEX : TJGA { }
