@@ -60,7 +60,6 @@ public class Ball : MonoBehaviour
                     dv = 10;
                     break;
                 default:
-                    { }
                     break;
             }
             return dv;
@@ -205,12 +204,12 @@ public class Ball : MonoBehaviour
 
     public void RandomPop()
     {
-        rb2D.velocity = Vector3.up * Random.Range(0, 3f) + (Vector3)(Quaternion.Euler(0, 0, Random.Range(-60, 60)) * Vector2.up * Random.Range(1, 1.5f));
+        rb2D.velocity = Vector3.up * Random.Range(0, 3f) + Quaternion.Euler(0, 0, Random.Range(-60, 60)) * Vector2.up * Random.Range(1, 1.5f);
     }
 
     public void DirectionPop(Vector2 vel, float dir)
     {
-        rb2D.velocity = (Vector2)(Quaternion.Euler(0, 0, dir) * vel);
+        rb2D.velocity = Quaternion.Euler(0, 0, dir) * vel;
     }
 
     void OnCollisionEnter2D(Collision2D collision)

@@ -95,7 +95,7 @@ public class Ball2 : MonoBehaviour
                 if (angle > 1)
                 {
                     angle = Mathf.Min(1, angle);
-                    rb2D.velocity = (Vector2)(Quaternion.Euler(0, 0, rb2D.velocity.y > 0 ? -angle : angle) * rb2D.velocity.normalized * Speed);
+                    rb2D.velocity = Quaternion.Euler(0, 0, rb2D.velocity.y > 0 ? -angle : angle) * rb2D.velocity.normalized * Speed;
                 }
             }
             else
@@ -104,7 +104,7 @@ public class Ball2 : MonoBehaviour
                 if (angle > 1)
                 {
                     angle = Mathf.Min(1, angle);
-                    rb2D.velocity = (Vector2)(Quaternion.Euler(0, 0, rb2D.velocity.y > 0 ? angle : -angle) * rb2D.velocity.normalized * Speed);
+                    rb2D.velocity = Quaternion.Euler(0, 0, rb2D.velocity.y > 0 ? angle : -angle) * rb2D.velocity.normalized * Speed;
                 }
 
             }
@@ -126,7 +126,7 @@ public class Ball2 : MonoBehaviour
     {
         rb2D.velocity = Vector2.zero;
         Vector3 dir = new Vector3(Random.Range(-2.5f, 2.5f), 1, 0);
-        Vector2 vel = (Vector2)(dir.normalized * maxSpeed);
+        Vector2 vel = dir.normalized * maxSpeed;
         rb2D.AddForce(vel);
     }
 

@@ -92,7 +92,7 @@ public class GameControl2 : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         difficulty = GameData.Difficulty;
         Debug.Log("difficulty = " + difficulty);
 
-        ballThemeIndex = (int)Mathf.Log((float)GameData.SelectTheme, 2);
+        ballThemeIndex = (int)Mathf.Log(GameData.SelectTheme, 2);
         Box2.GetDefaultGradeColor();
 
         GameData.LoadGameProgress();//加载数据
@@ -295,15 +295,13 @@ public class GameControl2 : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
             {
                 foreach (TempBall item in tempBallList)
                 {
-                    TempBall b = item;
-                    b.transform.DOLocalMove(shotPosition, 0.3f);
+                    item.transform.DOLocalMove(shotPosition, 0.3f);
                 }
                 yield return new WaitForSeconds(0.3f);//等待归位
                 foreach (TempBall item in tempBallList)
                 {
-                    TempBall b = item;
                     AddBall(shotPosition);
-                    Destroy(b.gameObject);
+                    Destroy(item.gameObject);
                 }
                 PrefabManager.New("AddBallTag").GetComponent<AddBallTag>().Set(this.transform,
                     shotPosition + Vector2.up * 50, "+" + delayAddCount);
@@ -583,15 +581,14 @@ public class GameControl2 : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 
         Round = passRow;
         List<int> boxXPositions = new List<int>() { 0, 1, 2, 3, 4, 5, 6 };//7个箱子
-        List<int> list = boxXPositions;
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < boxXPositions.Count; i++)
         {
-            int index = UnityEngine.Random.Range(0, list.Count);
-            int num7 = list[i];
-            list[i] = list[index];
-            list[index] = num7;
+            int index = UnityEngine.Random.Range(0, boxXPositions.Count);
+            int temp = boxXPositions[i];
+            boxXPositions[i] = boxXPositions[index];
+            boxXPositions[index] = temp;
         }
-        tempRowBoxesPos = list.ToArray();
+        tempRowBoxesPos = boxXPositions.ToArray();
 
         for (int i = diffNum++ % 2; i < tempRowItems.Length; i++)
         {

@@ -37,9 +37,8 @@ public class HPTag : MonoBehaviour
     /// </summary>
     public static HPTag Create(Color c, string s)
     {
-        var res = PrefabManager.New("HPTag");
-        var m = res.GetComponent<HPTag>();
-        m.SetContent(c, s);
-        return m;
+        HPTag tag = PrefabManager.New("HPTag").GetComponent<HPTag>();
+        tag.SetContent(c, s);
+        return tag;
     }
 }
