@@ -98,7 +98,7 @@ public class GameControl2 : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         GameData.LoadGameProgress();//加载数据
         if (passRow > 0)
         {
-            boxContent.localPosition = Vector2.down * passRow * 100;
+            boxContent.localPosition = Vector2.down * passRow * SpacingY;
             View<GameView2>.Current.ShowRewardButton();
         }
         else
@@ -821,13 +821,13 @@ public class GameControl2 : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
                             int[] pos = new int[] { 0, 1, 2, 3, 4, 5, 6 };
                             for (int j = 0; j < pos.Length; j++)
                             {
-                                int index = UnityEngine.Random.Range(0, 7);
+                                int index = UnityEngine.Random.Range(0, pos.Length);
                                 int num = pos[index];
                                 pos[index] = pos[j];
                                 pos[j] = num;
                             }
 
-                            for (int j = 0; j < 7; j++)
+                            for (int j = 0; j < pos.Length; j++)
                             {
                                 if (props.Find(item => item.Y == i && item.X == pos[j]) == null &&
                                     boxes.Find(item => item.Y == i && item.X == pos[j]) == null
