@@ -162,7 +162,7 @@ public class Box : MonoBehaviour
         {
             Color color = Color.clear;
             int damage = ball.DamageValue;//a bomb's value follows the hp it lowers
-            DoDemage(damage, ball.transform.position, ball.rb2D.velocity);
+            DoDamage(damage, ball.transform.position, ball.rb2D.velocity);
             switch (ball.ballType)
             {
                 case Ball.BallType.Normal:
@@ -205,20 +205,20 @@ public class Box : MonoBehaviour
         RefreshUI();
     }
 
-    int dropDemageCount = 2;
-    void DoDemage(int value, Vector3 pos, Vector3 dir)
+    int dropDamageCount = 2;
+    void DoDamage(int value, Vector3 pos, Vector3 dir)
     {
         hp = Mathf.Max(0, hp - value);
-        if (dropDemageCount > 0)
-            dropDemageCount--;
+        if (dropDamageCount > 0)
+            dropDamageCount--;
         else
         {
             if (maxHP < 120)
-                dropDemageCount = 3;
+                dropDamageCount = 3;
             else if (maxHP < 300)
-                dropDemageCount = 4;
+                dropDamageCount = 4;
             else
-                dropDemageCount = maxHP / 50 - 1;
+                dropDamageCount = maxHP / 50 - 1;
         }
     }
 

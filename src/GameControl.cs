@@ -37,8 +37,8 @@ public class GameControl : MonoBehaviour
 
     private float targetScenePosY;
 
-    private Tween moveTwee;
-    private Tween scaleTwee;
+    private Tween moveTween;
+    private Tween scaleTween;
 
     public float slowZoneTime;
     public float powerTime;
@@ -349,8 +349,8 @@ public class GameControl : MonoBehaviour
 
     public void NextBox(Box lb)
     {
-        if (moveTwee != null) moveTwee.Kill();
-        if (scaleTwee != null) scaleTwee.Kill();
+        if (moveTween != null) moveTween.Kill();
+        if (scaleTween != null) scaleTween.Kill();
 
         AddBottomWall(false);
         AddBox();
@@ -362,8 +362,8 @@ public class GameControl : MonoBehaviour
         //底部游戏区域暂停，上移被爆开的箱子让玩家看清
 
         targetScenePosY = targetScenePosY - 285*Mathf.Pow(.5f,passBoxCount);
-        moveTwee = sceneContent.DOLocalMoveY(targetScenePosY, .9f);
-        scaleTwee = sceneContent.DOScale(sceneScale, .9f).OnComplete(() =>
+        moveTween = sceneContent.DOLocalMoveY(targetScenePosY, .9f);
+        scaleTween = sceneContent.DOScale(sceneScale, .9f).OnComplete(() =>
         {
             //缩小后开始爆炸
             lb.Boom();

@@ -231,7 +231,7 @@ public class GameData
     /// calls on a new day return true as the count goes 1, 2, and the third returns false until the
     /// date changes.
     /// </summary>
-    public static bool CheakShareRewardState()
+    public static bool CheckShareRewardState()
     {
         if (ShareRewardDate.Date < DateTime.Now.Date)
         {
@@ -303,17 +303,17 @@ public class GameData
             using StreamReader sr = File.OpenText(GameProgressPath_Box);
             // Trim removes the trailing newline, so an empty file gives a single empty entry,
             // which the check below skips.
-            var info = sr.ReadToEnd().Trim().Split('\n');
-            foreach (var item in info)
+            var lines = sr.ReadToEnd().Trim().Split('\n');
+            foreach (var item in lines)
             {
                 if (string.IsNullOrEmpty(item))
                     continue;
-                var prop = item.Split('|');
+                var fields = item.Split('|');
                 // Each line's Y is written into passRow just before AddBox, which receives only X
                 // and maxHP; the saved hp is applied afterwards and shown through RefreshUI.
-                GameControl2.Instance.passRow = int.Parse(prop[0]);
-                var box = GameControl2.Instance.AddBox(int.Parse(prop[1]), int.Parse(prop[2]));
-                box.hp = int.Parse(prop[3]);
+                GameControl2.Instance.passRow = int.Parse(fields[0]);
+                var box = GameControl2.Instance.AddBox(int.Parse(fields[1]), int.Parse(fields[2]));
+                box.hp = int.Parse(fields[3]);
                 box.RefreshUI();
             }
             sr.Close();
@@ -321,14 +321,14 @@ public class GameData
         if (File.Exists(GameProgressPath_Prop))
         {
             using StreamReader sr = File.OpenText(GameProgressPath_Prop);
-            var info = sr.ReadToEnd().Trim().Split('\n');
-            foreach (var item in info)
+            var lines = sr.ReadToEnd().Trim().Split('\n');
+            foreach (var item in lines)
             {
                 if (string.IsNullOrEmpty(item))
                     continue;
-                var prop = item.Split('|');
-                GameControl2.Instance.passRow = int.Parse(prop[0]);
-                GameControl2.Instance.AddProp(int.Parse(prop[1]), (Prop.PropType)int.Parse(prop[2]));
+                var fields = item.Split('|');
+                GameControl2.Instance.passRow = int.Parse(fields[0]);
+                GameControl2.Instance.AddProp(int.Parse(fields[1]), (Prop.PropType)int.Parse(fields[2]));
             }
             sr.Close();
         }

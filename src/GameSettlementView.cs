@@ -12,14 +12,14 @@ public class GameSettlementView : View<GameSettlementView>
     public GameObject shareGO;
     public CanvasGroup tapInfo;
     public Image timeImage;
-    private Tweener t1;
+    private Tweener scoreTweener;
     AudioSource timerAS;
     Sequence shareSequence;
     void OnDestroy()
     {
-        if (t1 != null)
+        if (scoreTweener != null)
         {
-            t1.Kill();
+            scoreTweener.Kill();
         }
         if (shareSequence != null)
         {
@@ -37,7 +37,7 @@ public class GameSettlementView : View<GameSettlementView>
         }
 
         int number = 0;
-        t1 = DOTween.To(() => number, (x) => number = x, GameControl.Score, 1.2f).OnUpdate(() =>
+        scoreTweener = DOTween.To(() => number, (x) => number = x, GameControl.Score, 1.2f).OnUpdate(() =>
         {
             scoreText.text = string.Empty + number;
         });
@@ -164,7 +164,7 @@ public class GameSettlementView : View<GameSettlementView>
         CallBackInfo backInfo = new CallBackInfo();
         backInfo.Add(CallBackManager.ShareResult.成功.ToString(), () =>
         {
-            if (GameData.CheakShareRewardState())
+            if (GameData.CheckShareRewardState())
             {
                 GameData.Coin += 5;
                 TJSDK.ShowMessage("Share\u00A0Success, +5 coins");

@@ -1,5 +1,5 @@
 /*
- * Drives screen navigation with two parallel stacks whose index 0 is the top: Histroy holds the
+ * Drives screen navigation with two parallel stacks whose index 0 is the top: History holds the
  * ViewInfo of each opened screen and Views holds the live BaseView objects. IntoView destroys the
  * visible view but keeps its stack entries. Going back later finds a destroyed object that Unity
  * compares equal to null, and RefreshCurrentView rebuilds it from its ViewInfo.
@@ -12,9 +12,9 @@ public class MyCanvas : MonoBehaviour
     public static MyCanvas Main;
 
     public string debugCurrent;
-    public List<string> debugHistroy;
+    public List<string> debugHistory;
 
-    public StackList<ViewInfo> Histroy = new StackList<ViewInfo>();//open history for return
+    public StackList<ViewInfo> History = new StackList<ViewInfo>();//open history for return
     public StackList<BaseView> Views = new StackList<BaseView>();
 
     public float ScaleX
@@ -77,7 +77,7 @@ public class MyCanvas : MonoBehaviour
 
     public void RefreshCurrentView()
     {
-        var info = Histroy.Peek();
+        var info = History.Peek();
         RemoveCurrentView();
         info.GetInstance();
         debug();
@@ -103,7 +103,7 @@ public class MyCanvas : MonoBehaviour
                 DestroyImmediate(Views.Peek().gameObject);
             }
             Views.Pop();
-            Histroy.Pop();
+            History.Pop();
         }
         debug();
     }
@@ -134,7 +134,7 @@ public class MyCanvas : MonoBehaviour
 
     public void ReturnRoot()
     {
-        while (Histroy.Count > 1)
+        while (History.Count > 1)
         {
             RemoveCurrentView();
         }
@@ -148,9 +148,9 @@ public class MyCanvas : MonoBehaviour
     /// </summary>
     public void ReturnTo(ViewInfo info)
     {
-        for (int i = 0; i < Histroy.Count; i++)
+        for (int i = 0; i < History.Count; i++)
         {
-            if (Histroy[i] == info)
+            if (History[i] == info)
             {
                 ReturnLastView(i);
                 break;
@@ -170,10 +170,10 @@ public class MyCanvas : MonoBehaviour
     {
         yield return 1;
         debugCurrent = CurrentViewName;
-        debugHistroy = new List<string>();
-        foreach (var item in Histroy)
+        debugHistory = new List<string>();
+        foreach (var item in History)
         {
-            debugHistroy.Add(item.Path);
+            debugHistory.Add(item.Path);
         }
     }
 }

@@ -10,14 +10,14 @@ public class ViewInfo
     }
 
     /// <summary>
-    /// Instantiates the view under MyCanvas.Main and pushes it on top of Histroy and Views.
+    /// Instantiates the view under MyCanvas.Main and pushes it on top of History and Views.
     /// </summary>
     public BaseView GetInstance()
     {
         GameObject go = PrefabManager.New(Path);
         go.transform.SetParent(MyCanvas.Main.transform, false);
         BaseView view = go.GetComponent<BaseView>();
-        MyCanvas.Main.Histroy.Push(this);
+        MyCanvas.Main.History.Push(this);
         MyCanvas.Main.Views.Push(view);
         return view;
     }

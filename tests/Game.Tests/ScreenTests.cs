@@ -31,7 +31,7 @@ public class ScreenTests : GameTest
     static void AtRoot<T>() where T : BaseView
     {
         Assert.NotNull(Current<T>());
-        Assert.Single(MyCanvas.Main.Histroy);
+        Assert.Single(MyCanvas.Main.History);
         Assert.Single(MyCanvas.Main.Views);
         Assert.Equal(1f, Time.timeScale);
     }
@@ -68,7 +68,7 @@ public class ScreenTests : GameTest
         Scene.Press("Pause");
         Scene.Press("GoOn");
         Assert.NotNull(Current<GameView>());
-        Assert.Equal(2, MyCanvas.Main.Histroy.Count);
+        Assert.Equal(2, MyCanvas.Main.History.Count);
         Assert.Equal(1f, Time.timeScale);
 
         Scene.Press("Pause");
@@ -221,13 +221,13 @@ public class ScreenTests : GameTest
     [Fact]
     public void ShareRewardTwiceADayAndAgainNextDay()
     {
-        Assert.True(GameData.CheakShareRewardState());
-        Assert.True(GameData.CheakShareRewardState());
-        Assert.False(GameData.CheakShareRewardState());
+        Assert.True(GameData.CheckShareRewardState());
+        Assert.True(GameData.CheckShareRewardState());
+        Assert.False(GameData.CheckShareRewardState());
         Assert.Equal(DateTime.Now.Date, GameData.ShareRewardDate.Date);
 
         GameData.ShareRewardDate = DateTime.Now.AddDays(-1);
-        Assert.True(GameData.CheakShareRewardState());
+        Assert.True(GameData.CheckShareRewardState());
         Assert.Equal(1, GameData.ShareRewardCount);
         Assert.Equal(DateTime.Now.Date, GameData.ShareRewardDate.Date);
     }
